@@ -537,6 +537,7 @@ public class script_skater_handler : MonoBehaviour {
 						if(!isBalance) plantTrick = "trickBL";
 					} else if(!isGrind) {
 						if(!isBalance) {
+							vRot = m_trans.eulerAngles.y - tSpeed * 60 * Time.deltaTime;
 							sCommand = "lean_left";
 							push_command();
 						}
@@ -575,6 +576,7 @@ public class script_skater_handler : MonoBehaviour {
 							balance_ptr.Rotate(0,Mathf.Lerp(0,2,pressureX) * 60 * Time.deltaTime,0);
 						} else if(isGrind != p) {
 							if(!isBalance) {
+								vRot = m_trans.eulerAngles.y + tSpeed * 60 * Time.deltaTime;
 								sCommand = "lean_right";
 								push_command();
 							}
