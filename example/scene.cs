@@ -93,8 +93,9 @@ public class game_scene {
 		s.campos_2 = make("campos_2",root,0,10,-25);
 		s.campos_3 = make("campos_3",root,0,-10,-30);
 		s.campos_end = make("campos_end",root,20,8,20);
-		s.cambox_tail = make("cambox_tail",null,0,12,-30);
-		s.cam = make("camera",null,0,12,-30).gameObject.AddComponent<Camera>();
+		// behind the start point
+		s.cambox_tail = make("cambox_tail",null,0,12,-330);
+		s.cam = make("camera",null,0,12,-330).gameObject.AddComponent<Camera>();
 		s.fader = make("fader",null,0,0,0).gameObject.AddComponent<GUITexture>();
 		s.gtext = make("gtext",null,0,0,0).gameObject.AddComponent<GUIText>();
 	}
@@ -160,9 +161,9 @@ public class game_scene {
 			y += dy;
 		}
 		box("vert1",col,new Vector3(0,y + 15,z + 5),0,new Vector3(200,30,10));
-		// a rail of four nodes, 3 units up
+		// a rail of five nodes, 3 units up
 		var rail = make("rail1",make("rails",null,0,0,0),0,0,0);
-		for(int i = 0; i < 4; i++) make("node" + (i + 1),rail,0,3,-150 + i * 25);
+		for(int i = 0; i < 5; i++) make("node" + (i + 1),rail,0,3,-150 + i * 25);
 		rails.vObj = make("vert_cover",null,0,0,0);
 	}
 	///
