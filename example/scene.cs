@@ -73,6 +73,7 @@ public class game_scene {
 		make("proxy_r360",null,0,0,0);
 		s.sr2_trans = make("proxy_surface",null,0,0,0);
 		s.vert_ptr = make("proxy_vert",null,0,0,0);
+		s.vert_ptr.localEulerAngles = new Vector3(90,0,0); // looks down, as it does after each vert contact
 		s.balance_ptr = make("proxy_balance",s.r_proxy.transform,0,0,0);
 		// meshes
 		s.skater_mesh = make("skater_mesh",s.r_proxy.transform,0,0,0);
@@ -160,11 +161,11 @@ public class game_scene {
 			z += dz;
 			y += dy;
 		}
-		box("vert1",col,new Vector3(0,y + 15,z + 5),0,new Vector3(200,30,10));
+		// rests at y 0 (reaching 40 above the transition): the skater's vert transitions move it away and back
+		rails.vObj = box("vert1",col,new Vector3(0,0,z + 5),0,new Vector3(200,2 * (y + 40),10));
 		// a rail of five nodes, 3 units up
 		var rail = make("rail1",make("rails",null,0,0,0),0,0,0);
 		for(int i = 0; i < 5; i++) make("node" + (i + 1),rail,0,3,-150 + i * 25);
-		rails.vObj = make("vert_cover",null,0,0,0);
 	}
 	///
 	// one line of input: a stick direction (U D L R) and/or action buttons (1..4) held for some frames,

@@ -23,9 +23,7 @@ namespace UnityEngine {
 		public Vector3 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static Vector3 operator + (Vector3 a, Vector3 b) { return new Vector3(a.x+b.x, a.y+b.y, a.z+b.z); }
 		public static Vector3 operator - (Vector3 a, Vector3 b) { return new Vector3(a.x-b.x, a.y-b.y, a.z-b.z); }
-		public static Vector3 operator - (Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator * (Vector3 a, float d) { return new Vector3(a.x*d, a.y*d, a.z*d); }
-		public static Vector3 operator * (float d, Vector3 a) { return a * d; }
 		public static Vector3 operator / (Vector3 a, float d) { return new Vector3(a.x/d, a.y/d, a.z/d); }
 		public static bool operator == (Vector3 a, Vector3 b) { var d = a - b; return d.x*d.x + d.y*d.y + d.z*d.z < 1e-10f; }
 		public static bool operator != (Vector3 a, Vector3 b) { return !(a == b); }
@@ -178,7 +176,6 @@ namespace UnityEngine {
 
 	public class Object {
 		public string name;
-		public override string ToString () { return name; }
 	}
 
 	public class GameObject : Object {
@@ -214,7 +211,7 @@ namespace UnityEngine {
 	public class Component : Object {
 		public GameObject gameObject;
 		public Transform transform { get { return gameObject.transform; } }
-		public new string name { get { return gameObject.name; } set { gameObject.name = value; } }
+		public new string name { get { return gameObject.name; } }
 		public Renderer renderer { get { return gameObject.GetComponent<Renderer>(); } }
 		public Animation animation { get { return gameObject.GetComponent<Animation>(); } }
 	}
@@ -252,7 +249,6 @@ namespace UnityEngine {
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public void Translate (float x, float y, float z) { Translate(x, y, z, Space.Self); }
 		public void Translate (float x, float y, float z, Space relativeTo) {
 			var v = new Vector3(x, y, z);
 			position = position + (relativeTo == Space.Self ? rotation * v : v);

@@ -6,23 +6,23 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // one test a job, played through the example's scene and input the way a player would
-public class jobs {
+public class job_tests {
 
-	public static game_scene start (params string[] lines) {
+	internal static game_scene start (params string[] lines) {
 		var game = new game_scene();
 		game.play("- 1");
 		play(game,lines);
 		return game;
 	}
 	///
-	public static void play (game_scene game, params string[] lines) {
+	internal static void play (game_scene game, params string[] lines) {
 		foreach(var line in lines) game.play(line);
 	}
 	///
-	public static bool played (string clip) { return AudioSource.played.Contains(clip); }
+	internal static bool played (string clip) { return AudioSource.played.Contains(clip); }
 	///
 	// push off, then hold 4 and release over the ground: in the air a few frames later
-	public static readonly string[] ollie = { "U 60", "- 10", "4 10", "- 5" };
+	internal static readonly string[] ollie = { "U 60", "- 10", "4 10", "- 5" };
 
 	[Fact]
 	public void round_start () {

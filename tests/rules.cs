@@ -3,20 +3,20 @@ using UnityEngine;
 using Xunit;
 
 // the rules that the jobs rest on
-public class rules {
+public class rule_tests {
 
-	static game_scene start (params string[] lines) { return jobs.start(lines); }
+	static game_scene start (params string[] lines) { return job_tests.start(lines); }
 
 	[Fact]
 	public void combo_scores_multiplied_and_banked_on_landing () {
-		var g = start(jobs.ollie);
-		jobs.play(g,"3 1", "- 31", "1 5", "- 40");
+		var g = start(job_tests.ollie);
+		job_tests.play(g,"3 1", "- 31", "1 5", "- 40");
 		Assert.Equal(" METHOD", g.scores.UItrick_new.Text);
 		Assert.Equal("KICKFLIP", g.scores.UItrick_prev.Text.Trim());
 		Assert.Equal("MegaCombo", g.scores.UImessage.StateName);
 		Assert.Equal("5 X 11 PTS.", g.scores.UIbonus.Text);
 		Assert.Equal("00055", g.scores.UIscore_current.Text);
-		jobs.play(g,"- 250");
+		job_tests.play(g,"- 250");
 		Assert.Equal("000055", g.scores.UIscore_total.Text);
 	}
 
@@ -70,12 +70,12 @@ public class rules {
 
 	[Fact]
 	public void tilt_steers_the_balance_knob_and_its_edge_bails () {
-		var g = start(jobs.ollie);
-		jobs.play(g,"- 15", "U 3", "- 3", "U 3", "- 40", "tilt -1", "- 10");
+		var g = start(job_tests.ollie);
+		job_tests.play(g,"- 15", "U 3", "- 3", "U 3", "- 40", "tilt -1", "- 10");
 		var knob = g.scores.UIknob.position.x;
-		jobs.play(g,"tilt 1", "- 10");
+		job_tests.play(g,"tilt 1", "- 10");
 		Assert.Equal(knob - 0.2f, g.scores.UIknob.position.x, 2);
-		jobs.play(g,"- 60");
+		job_tests.play(g,"- 60");
 		Assert.Equal("bail", g.skater.myStat);
 		Assert.False(g.skater.isBalance);
 		Assert.False(g.scores.UIbalance.renderer.enabled);
@@ -137,7 +137,7 @@ public class rules {
 	public void clock_minute_boundary () {
 		var g = start("- 3600");
 		Assert.Equal("04:00", g.scores.UItime.Text);
-		jobs.play(g,"- 60");
+		job_tests.play(g,"- 60");
 		Assert.Equal("03:59", g.scores.UItime.Text);
 		Assert.Equal(1, g.scores.UItime.color.g);
 	}
