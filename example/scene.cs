@@ -1,8 +1,7 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
-// what the game's Unity game_scene holds: the skater's proxies, camera rig, meshes, HUD, sounds and the level,
+// what the game's Unity scene holds: the skater's proxies, camera rig, meshes, HUD, sounds and the level,
 // with every public field wired as the inspector would; then the engine's player loop and the player's input
 public class game_scene {
 
