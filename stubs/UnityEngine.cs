@@ -264,12 +264,13 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started;
-		internal List<KeyValuePair<string, float[]>> invokes = new List<KeyValuePair<string, float[]>>(); // method, {due, rate}
-		public void Invoke (string methodName, float time) { invokes.Add(new KeyValuePair<string, float[]>(methodName, new float[] { Time.time + time, -1 })); }
+		internal class invoke { public string method; public float due, rate; }
+		internal List<invoke> invokes = new List<invoke>();
+		public void Invoke (string methodName, float time) { InvokeRepeating(methodName, time, -1); }
 		public void InvokeRepeating (string methodName, float time, float repeatRate) {
-			invokes.Add(new KeyValuePair<string, float[]>(methodName, new float[] { Time.time + time, repeatRate }));
+			invokes.Add(new invoke { method = methodName, due = Time.time + time, rate = repeatRate });
 		}
-		public void CancelInvoke (string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
+		public void CancelInvoke (string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 		public static void print (object message) { Console.Error.WriteLine(message); }
 		internal void call (string methodName) {
 			var m = GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null);
@@ -300,9 +301,9 @@ namespace UnityEngine {
 			foreach(var b in list) b.call("Update");
 			foreach(var b in list) {
 				foreach(var i in b.invokes.ToArray()) {
-					if(!b.invokes.Contains(i) || i.Value[0] > Time.time + 1e-4f) continue;
-					if(i.Value[1] < 0) b.invokes.Remove(i); else i.Value[0] += i.Value[1];
-					b.call(i.Key);
+					if(!b.invokes.Contains(i) || i.due > Time.time + 1e-4f) continue;
+					if(i.rate < 0) b.invokes.Remove(i); else i.due += i.rate;
+					b.call(i.method);
 				}
 			}
 			foreach(var b in list) b.call("LateUpdate");
@@ -378,17 +379,17 @@ namespace UnityEngine {
 				float tin = float.NegativeInfinity, tout = float.PositiveInfinity;
 				int axis = -1;
 				float sign = 0;
-				var ok = true;
-				for(int k = 0; k < 3 && ok; k++) {
-					float ok_ = k == 0 ? o.x : k == 1 ? o.y : o.z, dk = k == 0 ? d.x : k == 1 ? d.y : d.z;
-					if(Math.Abs(dk) < 1e-9f) { if(ok_ < -0.5f || ok_ > 0.5f) ok = false; continue; }
-					float t1 = (-0.5f - ok_) / dk, t2 = (0.5f - ok_) / dk;
+				var inside = true;
+				for(int k = 0; k < 3 && inside; k++) {
+					float ok = k == 0 ? o.x : k == 1 ? o.y : o.z, dk = k == 0 ? d.x : k == 1 ? d.y : d.z;
+					if(Math.Abs(dk) < 1e-9f) { if(ok < -0.5f || ok > 0.5f) inside = false; continue; }
+					float t1 = (-0.5f - ok) / dk, t2 = (0.5f - ok) / dk;
 					float s = -1;
 					if(t1 > t2) { var tmp = t1; t1 = t2; t2 = tmp; s = 1; }
 					if(t1 > tin) { tin = t1; axis = k; sign = s; }
 					if(t2 < tout) tout = t2;
 				}
-				if(!ok || axis < 0 || tin < 0 || tin > tout || tin > distance) continue;
+				if(!inside || axis < 0 || tin < 0 || tin > tout || tin > distance) continue;
 				if(found && tin >= hitInfo.distance) continue;
 				found = true;
 				var n = new Vector3(axis == 0 ? sign : 0, axis == 1 ? sign : 0, axis == 2 ? sign : 0);
