@@ -179,7 +179,7 @@ namespace UnityEngine {
 	}
 
 	public class GameObject : Object {
-		public static List<GameObject> all = new List<GameObject>();
+		internal static List<GameObject> all = new List<GameObject>();
 		public Transform transform;
 		List<Component> components = new List<Component>();
 		public GameObject (string name) {
@@ -320,7 +320,7 @@ namespace UnityEngine {
 
 	public class Animation : Behaviour {
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public string playing;
+		internal string playing;
 		public AnimationState this[string name] {
 			get {
 				AnimationState s;
