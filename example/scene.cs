@@ -196,14 +196,13 @@ public class game_scene {
 	///
 	public string hud () {
 		var s = skater;
-		var m = s.m_trans == null ? Vector3.zero : s.m_trans.position;
 		var line = string.Format(
 			"{0}{17} {1} {2} | new: {3} | prev: {4} | bonus: {5} | {6} | msg: {7} {8} | balance: {9} | {10} speed {11:F2} at {12} | cam {13} | roll {14:F2} grind {15:F2} | sounds: {16}",
 			scores.UItime.Text,scores.UIscore_total.Text,scores.UIscore_current.Text,
 			scores.UItrick_new.Text,scores.UItrick_prev.Text,scores.UIbonus.Text,scores.UIstance.StateName,
 			scores.UImessage.StateName,scores.UImessage2.renderer.enabled ? "shown" : "hidden",
 			scores.UIbalance.renderer.enabled ? "shown" : "off",
-			s.myStat,s.mySpeed,m,s.cam.transform.position,sound.as_roll.volume,sound.as_grind.volume,
+			s.myStat,s.mySpeed,s.m_trans.position,s.cam.transform.position,sound.as_roll.volume,sound.as_grind.volume,
 			string.Join(" ",AudioSource.played),scores.UItime.color.g < 1 ? " (red)" : "");
 		AudioSource.played.Clear();
 		return line;
