@@ -386,7 +386,7 @@ public class script_scores_handler : MonoBehaviour
                                                                                             if (trick_key == "trick4D")
                                                                                             {
                                                                                                 base_score = 2;
-                                                                                                gCurrentTrick = "NONE";
+                                                                                                gCurrentTrick = "none";
                                                                                             }
                                                                                             else
                                                                                             {
@@ -407,7 +407,7 @@ public class script_scores_handler : MonoBehaviour
                                                                                                         if (trick_key == "trick4")
                                                                                                         {
                                                                                                             base_score = 2;
-                                                                                                            gCurrentTrick = "NONE";
+                                                                                                            gCurrentTrick = "none";
                                                                                                         }
                                                                                                         else
                                                                                                         {
@@ -1064,6 +1064,9 @@ public class script_scores_handler : MonoBehaviour
         reset_counter = 0;
         isCount = false;
         bi = 0.001f;
+        cTotal = 0;
+        cCurrent = 0;
+        isOkToRoll = false;
     }
 
     public virtual void Main()

@@ -616,6 +616,7 @@ public class script_skater_handler : MonoBehaviour {
 							}
 						}
 					}
+					hold_2 = true;
 				}
 			} else if(button_2 != p) {
 				hold_2 = false;
@@ -1117,6 +1118,7 @@ public class script_skater_handler : MonoBehaviour {
 								lastBump = Time.time;
 								mySpeed = 0;
 								restart();
+								return;
 							}
 							break;
 					}
@@ -1897,6 +1899,7 @@ public class script_skater_handler : MonoBehaviour {
 						nextAnim = "rocket_air_end";
 						isOkToInterrupt = true;
 						isTrick = false;
+						isPlaying = true;
 						Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
 						animClass = "both";
 						break;
@@ -1905,6 +1908,7 @@ public class script_skater_handler : MonoBehaviour {
 						nextAnim = "air_idle2";
 						isOkToInterrupt = true;
 						isTrick = false;
+						isPlaying = true;
 						Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
 						animClass = "both";
 						break;
@@ -1913,6 +1917,7 @@ public class script_skater_handler : MonoBehaviour {
 						nextAnim = "judo_end";
 						isOkToInterrupt = true;
 						isTrick = false;
+						isPlaying = true;
 						Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
 						animClass = "both";
 						break;
@@ -1921,6 +1926,7 @@ public class script_skater_handler : MonoBehaviour {
 						nextAnim = "stalefish_end";
 						isOkToInterrupt = true;
 						isTrick = false;
+						isPlaying = true;
 		        Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
 						animClass = "both";
 						break;
@@ -1929,6 +1935,7 @@ public class script_skater_handler : MonoBehaviour {
 						nextAnim = "method_air_end";
 						isOkToInterrupt = true;
 						isTrick = false;
+						isPlaying = true;
 						Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
 						animClass = "both";
 						break;
