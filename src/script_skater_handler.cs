@@ -310,11 +310,10 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void boost_skater () {
-		var p = true;
 		var anicl = skater_mesh.animation["push_cycle"].time;
 		switch(surfaceType) {
 			case "normal":
-				if(skater_mesh.animation.IsPlaying("push_cycle") == p) {
+				if(skater_mesh.animation.IsPlaying("push_cycle")) {
 					if(anicl > 0.5f) {
 						var bval = Mathf.Lerp(0.01f,0.5f,pressureY);
 						mySpeed = Mathf.Min(mySpeed + (bval * 60 * Time.deltaTime),2.1f);
@@ -331,18 +330,16 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void pause_game () {
-		var p = true;
 		switch(gMode) {
 			case "game":
 				if(myStat != "bail") {
-					var b = gPause;
-					if(b == p) {
+					if(gPause) {
 						// turn off
 						gPause = false;
 						skater_mesh.animation[nextAnim].speed = gPauseFrame;
 						shadow_mesh.animation[nextAnim].speed = gPauseFrame;
-						if(isPlaying == p) Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
-					} else if(!b) {
+						if(isPlaying) Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
+					} else if(!gPause) {
 						// turn on
 						gPause = true;
 						gPauseFrame = skater_mesh.animation[nextAnim].speed;
@@ -356,7 +353,6 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void LateUpdate () {
-		var ck = true;
 		if(!gPause) {
 			float camLerpLag;
 			camLerpLag = default(float);
@@ -365,7 +361,7 @@ public class script_skater_handler : MonoBehaviour {
 			switch(cfollowType) {
 				case 0: // NORMAL PLAY
 					camLerpLag = 0.1f;
-					if(isVertJump == ck) camLerpRot = 0.03f; else camLerpRot = 0.05f;
+					if(isVertJump) camLerpRot = 0.03f; else camLerpRot = 0.05f;
 					break;
 				case 1: // AIR TRICKS & REVERTS SPINS
 					camLerpLag = 0.05f;
@@ -390,10 +386,10 @@ public class script_skater_handler : MonoBehaviour {
 			cb_root_trans.eulerAngles = dirQuat.eulerAngles;
 			// ----
 			Transform campos = null;
-			if(isGrind == ck) {
+			if(isGrind) {
 				campos = campos_2;
 				Vector3 camLocal = campos.localPosition;
-				if(isSwitched == ck) {
+				if(isSwitched) {
 					camLocal.x = Mathf.Max(
 						campos.localPosition.x - (12f * Time.deltaTime),
 						-5
@@ -405,7 +401,7 @@ public class script_skater_handler : MonoBehaviour {
 					);
 				}
 				campos.localPosition = camLocal;
-			} else if(isVertJump == ck) {
+			} else if(isVertJump) {
 				if(vertJumpDir == "up") {
 					campos = campos_3;
 				} else {
@@ -413,7 +409,7 @@ public class script_skater_handler : MonoBehaviour {
 				}
 			} else if(myStat == "roundend") {
 				Vector3 endLocal = campos_end.localPosition;
-				if(isSwitched == ck) {
+				if(isSwitched) {
 					endLocal.x = -20;
 				} else {
 					endLocal.x = 20;
@@ -464,75 +460,73 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void check_key_combo () {
-		var p = true;
 		dirPressed = string.Empty;
-		if(button_U == p) dirPressed = "U";
-		else if(button_D == p) dirPressed = "D";
-		else if(button_L == p) dirPressed = "L";
-		else if(button_R == p) dirPressed = "R";
+		if(button_U) dirPressed = "U";
+		else if(button_D) dirPressed = "D";
+		else if(button_L) dirPressed = "L";
+		else if(button_R) dirPressed = "R";
 	}
 	///
 	public void check_keys () {
-		var p=true;
 		// update ui buttons
 		ui_script.update_UI();
 		// TRICK U
-		if(button_U == p) {
+		if(button_U) {
 			if(!hold_U) {
 				timeDiff_U = Mathf.Abs(Time.time - last_U);
 				last_U = Time.time;
 			}
-			if(inAir == p) {
+			if(inAir) {
 				if(timeDiff_U < 0.3f) {
 					manualTrick = "trickBU";
 				}
 			}
 			hold_U = true;
-		} else if(button_U != p) {
+		} else if(!button_U) {
 			hold_U = false;
 		}
 		// PUSH or BRAKE D
-		if(button_D == p) {
+		if(button_D) {
 			brakeHold += (60 * Time.deltaTime);
 			if(!hold_D) {
 				timeDiff_D = Mathf.Abs(Time.time - last_D);
 				last_D = Time.time;
 			}
-			if(inAir == p) {
+			if(inAir) {
 				if(timeDiff_D < 0.3f) {
 					manualTrick = "trickBD";
 				}
-			} else if(inAir != p) {
-				if(mySpeed > 0 && brakeHold >= 10 && button_L != p && button_R != p) {
+			} else if(!inAir) {
+				if(mySpeed > 0 && brakeHold >= 10 && !button_L && !button_R) {
 					sCommand = "down";
 					push_command();
 				}
 			}
 			hold_D = true;
-		} else if(button_D != p) {
+		} else if(!button_D) {
 			brakeHold = 0;
 			hold_D = false;
 		}
 		// CALCULATE TURN SPEED
 		var lSpeed = default(float);
-		if(isVertJump == p) lSpeed = 3.5f;
+		if(isVertJump) lSpeed = 3.5f;
 		else lSpeed = Mathf.Min(5f + mySpeed,7f);
 		var tSpeed = Mathf.Lerp(0,lSpeed,pressureX);
 		// TURN L
-		if(button_L == p) {
+		if(button_L) {
 			if(!hold_L) {
 				timeDiff_L = Mathf.Abs(Time.time - last_L);
 				last_L = Time.time;
 			}
-			if(button_R != p && myStat != "bail") {
-				if(inAir == p) {
+			if(!button_R && myStat != "bail") {
+				if(inAir) {
 					isSpin = true;
 					spinHoldL += (60 * Time.deltaTime);
 					if(spinHoldL >= 15) {
 						r_trans.Rotate(0,-tSpeed * 60 * Time.deltaTime,0);
 						count_spins();
 					}
-				} else if(inAir != p) {
+				} else if(!inAir) {
 					if(timeDiff_L < 0.3f) {
 						if(!isBalance) plantTrick = "trickBL";
 					} else if(!isGrind) {
@@ -545,7 +539,7 @@ public class script_skater_handler : MonoBehaviour {
 				}
 			}
 			hold_L = true;
-		} else if(button_L != p) {
+		} else if(!button_L) {
 			spinHoldL = 0;
 			hold_L = false;
 			if(myStat == "lean_left") {
@@ -555,26 +549,26 @@ public class script_skater_handler : MonoBehaviour {
 			}
 		}
 		// TURN R
-		if(button_R == p) {
+		if(button_R) {
 			if(!hold_R) {
 				timeDiff_R = Mathf.Abs(Time.time - last_R);
 				last_R = Time.time;
 			}
-			if(button_L != p && myStat != "bail") {
-				if(inAir == p) {
+			if(!button_L && myStat != "bail") {
+				if(inAir) {
 					isSpin = true;
 					spinHoldR += (60 * Time.deltaTime);
 					if(spinHoldR >= 15) {
 						r_trans.Rotate(0,tSpeed * 60 * Time.deltaTime,0);
 						count_spins();
 					}
-				} else if(inAir != p) {
+				} else if(!inAir) {
 					if(timeDiff_R < 0.3f) {
 						if(!isBalance) plantTrick = "trickBR";
 					} else {
-						if(isGrind == p) {
+						if(isGrind) {
 							balance_ptr.Rotate(0,Mathf.Lerp(0,2,pressureX) * 60 * Time.deltaTime,0);
-						} else if(isGrind != p) {
+						} else if(!isGrind) {
 							if(!isBalance) {
 								vRot = m_trans.eulerAngles.y + tSpeed * 60 * Time.deltaTime;
 								sCommand = "lean_right";
@@ -585,7 +579,7 @@ public class script_skater_handler : MonoBehaviour {
 				}
 			}
 			hold_R = true;
-		} else if(button_R != p) {
+		} else if(!button_R) {
 			spinHoldR = 0;
 			hold_R = false;
 			if(myStat == "lean_right") {
@@ -595,7 +589,7 @@ public class script_skater_handler : MonoBehaviour {
 			}
 		}
 		// TRICK 2
-			if(button_2 == p) {
+			if(button_2) {
 				if(!hold_2) {
 					timeDiff_U = 1000;
 					timeDiff_D = 1000;
@@ -604,9 +598,9 @@ public class script_skater_handler : MonoBehaviour {
 					manualTrick = "none";
 					plantTrick = "none";
 					if(!isBalance) {
-						if(isGrind == p) {
+						if(isGrind) {
 							// nothing
-						} else if(isGrind != p) {
+						} else if(!isGrind) {
 							check_key_combo();
 							var dist = Vector3.Distance(m_trans.position,rail_script.lastPos);
 							if(dist > 12 && myStat != "bail") {
@@ -618,11 +612,11 @@ public class script_skater_handler : MonoBehaviour {
 					}
 					hold_2 = true;
 				}
-			} else if(button_2 != p) {
+			} else if(!button_2) {
 				hold_2 = false;
 			}
 		// TRICK 3
-		if(button_3 == p) {
+		if(button_3) {
 			if(!kickHold) {
 				timeDiff_U = 1000;
 				timeDiff_D = 1000;
@@ -630,17 +624,17 @@ public class script_skater_handler : MonoBehaviour {
 				timeDiff_R = 1000;
 				manualTrick = "none";
 				plantTrick = "none";
-				if(inAir == p) {
+				if(inAir) {
 					check_key_combo();
 					sCommand = "trick3" + dirPressed;
 					push_command();
-				} else if(inAir != p) {
-					if(myStat != "bail" && isOkToInterrupt == p) {
+				} else if(!inAir) {
+					if(myStat != "bail" && isOkToInterrupt) {
 						sCommand = "crouch";
 						push_command();
 					}
 				}
-				if(isGrind == p) {
+				if(isGrind) {
 					release_balance_grind("grind",0);
 					if(mySpeed > 0.5f) pop = 3;
 					else pop = 4.5f;
@@ -649,8 +643,8 @@ public class script_skater_handler : MonoBehaviour {
 					sCommand = "trick3" + dirPressed;
 					push_command();
 				}
-				if(isBalance == p) {
-					if(isPlant == p) {
+				if(isBalance) {
+					if(isPlant) {
 						release_balance_grind("balance",0);
 					} else {
 						release_balance_grind("balance",2);
@@ -664,8 +658,8 @@ public class script_skater_handler : MonoBehaviour {
 				} 
 				kickHold = true;
 			}
-		} else if(button_3 != p) {
-			if(kickHold == p) {
+		} else if(!button_3) {
+			if(kickHold) {
 				if(inAir != true) {
 					if(mySpeed > 0.5f) pop = 3;
 					else pop = 4.5f;
@@ -678,7 +672,7 @@ public class script_skater_handler : MonoBehaviour {
 			kickHold = false;
 		}
 		// TRICK 1
-		if(button_1 == p) {
+		if(button_1) {
 			if(!grabHold) {
 				timeDiff_U = 1000;
 				timeDiff_D = 1000;
@@ -686,28 +680,28 @@ public class script_skater_handler : MonoBehaviour {
 				timeDiff_R = 1000;
 				manualTrick = "none";
 				plantTrick = "none";
-				if(inAir == p) {
+				if(inAir) {
 					check_key_combo();
 					sCommand = "trick1" + dirPressed;
 					push_command();
-				} else if(inAir != p) {
+				} else if(!inAir) {
 					check_key_combo();
 					sCommand = "trick1G" + dirPressed;
 					push_command();					
 				}
-				if(isGrind == p) {
+				if(isGrind) {
 					release_balance_grind("grind",0);
 					animOverride = 0;
 					check_key_combo();
 					sCommand = "trick1G" + dirPressed;
 					push_command();
 				}
-				if(isBalance == p) release_balance_grind("balance",0);
+				if(isBalance) release_balance_grind("balance",0);
 				grabHold = true;
 			}
-		} else if(button_1 != p) {
-			if(grabHold == p) {
-				if(inAir == p) {
+		} else if(!button_1) {
+			if(grabHold) {
+				if(inAir) {
 					switch(myStat) {
 						case "trick1":
 							sCommand = "trick1_end";
@@ -731,7 +725,7 @@ public class script_skater_handler : MonoBehaviour {
 			}
 		}
 		// TRICK 4
-		if(button_4 == p) {
+		if(button_4) {
 			if(!jumpHold) {
 				timeDiff_U = 1000;
 				timeDiff_D = 1000;
@@ -739,38 +733,38 @@ public class script_skater_handler : MonoBehaviour {
 				timeDiff_R = 1000;
 				manualTrick = "none";
 				plantTrick = "none";
-				if(inAir == p) {
+				if(inAir) {
 					check_key_combo();
 					if(dirPressed == "L" || dirPressed == "R") {
 						sCommand = "trick4" + dirPressed;
 						push_command();
 					}
-				} else if(inAir != p) {
+				} else if(!inAir) {
 					sCommand = "crouch";
 					push_command();
 				}
-				if(isBalance == p) {
-					if(isPlant == p) {
+				if(isBalance) {
+					if(isPlant) {
 						release_balance_grind("balance",0);
 					}
 				}
 				jumpHold = true;
 			}
 			if(!inAir) pop = Mathf.Min(pop + 0.5f,3.4f);
-		} else if(button_4 != p) {
-			if(jumpHold == p) {
+		} else if(!button_4) {
+			if(jumpHold) {
 				if(!inAir) {
 					check_key_combo();
 					sCommand = "trick4" + dirPressed;
 					push_command();
 				}
-				if(isGrind == p) {
+				if(isGrind) {
 					release_balance_grind("grind",0);
 					check_key_combo();
 					sCommand = "trick4" + dirPressed;
 					push_command();
 				}
-				if(isBalance == p) {
+				if(isBalance) {
 					release_balance_grind("balance",2);
 					check_key_combo();
 					sCommand = "trick4" + dirPressed;
@@ -782,10 +776,9 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void count_spins () {
-		var p = true;
 		float angleDif;
 		angleDif = default(float);
-		if(isVertJump == p) {
+		if(isVertJump) {
 			angleDif = Vector3.Angle(r_trans.forward,cVec);
 			if(angleDif > 120) {
 				spinCount = Mathf.Min(spinCount + 1,6);
@@ -818,7 +811,7 @@ public class script_skater_handler : MonoBehaviour {
 					cVec = Vector3.up;
 				}
 			}
-		} else if(isVertJump != p) {
+		} else if(!isVertJump) {
 			angleDif = Vector3.Angle(r_trans.forward,spinPeg.forward);
 			if(angleDif > 120) {
 				spinCount = Mathf.Min(spinCount + 1,6);
@@ -1078,12 +1071,11 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void rotate_180 (int rType) {
-		var p = true;
 		if(myStat != "bail" && myStat != "lean_right" && myStat != "lean_left") {
-			if(inAir == p) {
+			if(inAir) {
 				push_land("bail");
-			} else if(inAir != p) {
-				if(isBalance == p) release_balance_grind("balance",2);
+			} else if(!inAir) {
+				if(isBalance) release_balance_grind("balance",2);
 				sCommand = "revert";
 				push_command();
 				score_script.check_tricklist("perfect");
@@ -1132,8 +1124,7 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void switch_stance () {
-		var p = true;
-		if(isSwitched == p) {
+		if(isSwitched) {
 			// set mesh stance
 			int r1 = 1;
 			Vector3 rScale = r_trans.localScale;
@@ -1147,7 +1138,7 @@ public class script_skater_handler : MonoBehaviour {
 			isSwitched = false;
 			sk_mat.mainTexture = texA;
 			score_script.toggle_button_state("stance","Regular");
-		} else if(isSwitched != p) {
+		} else if(!isSwitched) {
 			// set mesh stance
 			int r1 = -1;
 			Vector3 rScale = r_trans.localScale;
@@ -1165,7 +1156,6 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void move_skater () {
-		var ck = true;
 		//
 		float slide;
 		slide = default(float);
@@ -1183,7 +1173,7 @@ public class script_skater_handler : MonoBehaviour {
 		// look for terrain
 		map_terrain();
 		// update rail position
-		if(isGrind == ck) {
+		if(isGrind) {
 			rail_script.follow_nodes();
 			r_trans.rotation = m_trans.rotation;
 		}
@@ -1204,7 +1194,7 @@ public class script_skater_handler : MonoBehaviour {
 						}
 	        }
 				}
-				if(inAir == ck) {
+				if(inAir) {
 					// initiate slowdown
 					if(mySpeed > 0) mySpeed = Mathf.Max(mySpeed - (0.36f * Time.deltaTime),0.01f);
           // pop flattening
@@ -1226,7 +1216,7 @@ public class script_skater_handler : MonoBehaviour {
 					m_trans.Translate(0,popval2 * 60 * Time.deltaTime ,0, Space.World);	
 					// apply default rotation
 					if(!isSpin) r_trans.rotation = gRot;
-				} else if(inAir != ck) {
+				} else if(!inAir) {
 					if(!isGrind) {
 	          slide = default(float);
 						// check health 
@@ -1297,7 +1287,7 @@ public class script_skater_handler : MonoBehaviour {
 								cancelIncline = true;
 								break;
 						}
-						if(cancelIncline == ck) {
+						if(cancelIncline) {
 							if(colName != null && colName.Contains("wall")) {
 				        if(g_trans.eulerAngles.z >= 0 && g_trans.eulerAngles.z <= 359) {
 	          			navMode = "cancelled_inclined";
@@ -1330,7 +1320,7 @@ public class script_skater_handler : MonoBehaviour {
 		      	}
 						// fall if angle is too sharp in balance/grind
 						if(upslopevect < 25 || upslopevect > 150) {
-							if(isBalance == ck) {
+							if(isBalance) {
 	              release_balance_grind("balance",1);
 	              score_script.check_tricklist("bail");
 	            }
@@ -1347,7 +1337,7 @@ public class script_skater_handler : MonoBehaviour {
 		          	mySpeed = Mathf.Min(mySpeed + (lean * 60 * Time.deltaTime),2);
 								break;
 						}
-						if(isOkToLand == ck) m_trans.position = g_trans.position;
+						if(isOkToLand) m_trans.position = g_trans.position;
             rot_follow.rotation = Quaternion.Slerp(
               rot_follow.rotation,
               g_trans.rotation,
@@ -1362,8 +1352,8 @@ public class script_skater_handler : MonoBehaviour {
 										rot_follow.rotation,
 										pressureX * 60 * Time.deltaTime
 									);
-            if(isRevert == ck) {
-            } else if(isRevert != ck) {
+            if(isRevert) {
+            } else if(!isRevert) {
               if(!isPlant) {
                 switch(navMode) {
                   case "normal":
@@ -1408,7 +1398,7 @@ public class script_skater_handler : MonoBehaviour {
 				break;
 			case "vert":
 				if(!isGrind) {
-					if(isAlignedToVert == ck) {
+					if(isAlignedToVert) {
 						inAir = true;
 						switch(vertJumpDir) {
 							case "up":
@@ -1536,11 +1526,10 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void play_animation (string anim, int animLevel) {
-		var p = true;
-		if(isOkToInterrupt == p) {
+		if(isOkToInterrupt) {
 			blendFactor = 0.2f;
 			if(animLevel > animOverride) {
-				if(isPlaying == p) {
+				if(isPlaying) {
 					CancelInvoke("releaseLock");
 					isPlaying = false;
 				}
@@ -1626,10 +1615,10 @@ public class script_skater_handler : MonoBehaviour {
 						break;
 					case "lean_left":
 						myStat = "lean_left";
-						if(isSwitched == p) {
+						if(isSwitched) {
 							if(mySpeed > 0) nextAnim = "lean_right";
 							else nextAnim = "kickturn_right_start";
-						} else if(isSwitched != p) {
+						} else if(!isSwitched) {
 							if(mySpeed > 0) nextAnim = "lean_left";
 							else nextAnim = "kickturn_left_start";
 						}
@@ -1638,10 +1627,10 @@ public class script_skater_handler : MonoBehaviour {
 						break;
 					case "lean_right":
 						myStat = "lean_right";
-						if(isSwitched == p) {
+						if(isSwitched) {
 							if(mySpeed > 0) nextAnim = "lean_left";
 							else nextAnim = "kickturn_left_start";
-						} else if(isSwitched != p) {
+						} else if(!isSwitched) {
 							if(mySpeed > 0) nextAnim = "lean_right";
 							else nextAnim = "kickturn_right_start";
 						}
@@ -1693,7 +1682,7 @@ public class script_skater_handler : MonoBehaviour {
 						isOkToInterrupt = false;
 						isPlaying = true;
 						Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
-						if(inAir != p) {
+						if(!inAir) {
 							isTrick = true;
 							sound_script.play_audio("ollie");
 						}
@@ -1706,7 +1695,7 @@ public class script_skater_handler : MonoBehaviour {
 						isOkToInterrupt = false;
 						isPlaying = true;
 						Invoke("releaseLock",skater_mesh.animation[nextAnim].length);
-						if(inAir != p) {
+						if(!inAir) {
 							isTrick = true;
 							pop = 2.5f;
 							Invoke("latePop",0.3f);
@@ -2099,11 +2088,10 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void check_animation () {
-		var ck = true;
 		switch(animClass) {
 			case "land":
 				if(myStat != "bail") {
-					if(isBalance == ck) {
+					if(isBalance) {
 						release_balance_grind("balance",2);
 						score_script.check_tricklist("perfect");
 					}
@@ -2124,8 +2112,7 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void releaseLock () {
-		var p = true;
-		if(isBalance == p) release_balance_grind("balance",2);
+		if(isBalance) release_balance_grind("balance",2);
 		switch(myStat) {
 			//--- REMOVE LANDING LOCK IF NO SPEED FOR BAIL
 			case "bail":
@@ -2147,17 +2134,17 @@ public class script_skater_handler : MonoBehaviour {
 				push_command();
 				break;
 			default:
-				if(myStat == "trick4R" && inAir != p) score_script.check_tricklist("perfect");
+				if(myStat == "trick4R" && !inAir) score_script.check_tricklist("perfect");
 				isPlaying = false;
 				isOkToInterrupt = true;
 				isTrick = false;
 				isPlant = false;
 				plantTrick = "none";
 				animOverride = 0;
-				if(inAir == p) {
+				if(inAir) {
 					sCommand = "idle_air";
 					push_command();
-				} else if(inAir != p) {
+				} else if(!inAir) {
 					sCommand = "idle";
 					push_command();
 				}
@@ -2172,13 +2159,12 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void check_landing () {
-		var ck = true;
-		if(inAir == ck) {
+		if(inAir) {
 			var ang = Vector3.Angle(m_trans.up,Vector3.up);
 			var angB = Vector3.Angle(m_trans.forward,Vector3.up);
 			var angC = Vector3.Angle(m_trans.forward,r_trans.forward);
 			var spinbool = false;
-			if(isSpin == ck) {
+			if(isSpin) {
 				if(ang > 80) {
 					if(angC > 80) {
 						isSpin = false;
@@ -2231,8 +2217,8 @@ public class script_skater_handler : MonoBehaviour {
 					// don't fall if 50/50 grind is valid
 				} else if(!slidebool) {
 					if(!isSpin && !isTrick) {
-						if(spinbool == ck) push_land("sketchy");
-						else if(spinbool != ck) {
+						if(spinbool) push_land("sketchy");
+						else if(!spinbool) {
 							if(!isGrind) {
 								if(manualTrick != "none") {
 									switch(manualTrick) {
@@ -2318,7 +2304,6 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void check_terrainHeight () {
-		var ck = true;
 		RaycastHit hit;
 		hit = default(RaycastHit);
 		Vector3 fromPos;
@@ -2334,7 +2319,7 @@ public class script_skater_handler : MonoBehaviour {
 		var colAngle = default(float);
 		// ROTATE FROM TERRAIN NORMAL
 		// FROM ROTATION
-		if(isGrind == ck) {
+		if(isGrind) {
 			string cName = null;
 			fromPos = new Vector3(
 				m_trans.position.x,
@@ -2361,7 +2346,7 @@ public class script_skater_handler : MonoBehaviour {
 				} else if(colAngle > 50) release_balance_grind("grind",0);
 			}
 		} else {
-			if(isMoving == ck) {
+			if(isMoving) {
 				fromPos = new Vector3(
 					m_trans.position.x,
 					m_trans.position.y+0.1f,
@@ -2435,7 +2420,6 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void map_terrain () {
-		var p = true;
 		RaycastHit hit;
 		hit = default(RaycastHit);
 		var foundTerrain = false;
@@ -2450,11 +2434,11 @@ public class script_skater_handler : MonoBehaviour {
 		if(isOkToCast != true) {
 			switch(lastSurface) {
 				case "vert":
-					if(foundTerrain == p && colName != null && colName.Contains("vert")) sr2_trans.position = hit.point;
+					if(foundTerrain && colName != null && colName.Contains("vert")) sr2_trans.position = hit.point;
 					else sr2_trans.position = m_trans.position;
 					break;
 				case "normal":
-					if(isVertJump == p) {
+					if(isVertJump) {
 						vert_ptr.position = m_trans.position;
 						vert_ptr.rotation = m_trans.rotation;
 						vert_ptr.LookAt(new Vector3(m_trans.position.x,0,m_trans.position.z),vert_ptr.up);
@@ -2466,7 +2450,7 @@ public class script_skater_handler : MonoBehaviour {
 		}
 		switch(surfaceType) {
 			case "normal":
-				if(isOkToLand == p) {
+				if(isOkToLand) {
 					g_trans.position = sr2_trans.position;
 					g_trans.rotation = sr2_trans.rotation;	
 				}
@@ -2478,7 +2462,6 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void check_surface (string colName, RaycastHit hitSurface) {
-		var p = true;
 		Quaternion orient;
 		orient = Quaternion.FromToRotation(Vector3.up,hitSurface.normal);
 		Quaternion q = orient * Quaternion.AngleAxis(m_trans.eulerAngles.y, Vector3.up);
@@ -2492,7 +2475,7 @@ public class script_skater_handler : MonoBehaviour {
 			vert_ptr.LookAt(new Vector3(m_trans.position.x,0,m_trans.position.z),vert_ptr.up);
 			if(!isVertJump) {
 				if(vertAngle > 100) {
-					if(button_U == p) {
+					if(button_U) {
 						vert_transition(2);
 						isAlignedToVert = false;
 					} else {
@@ -2552,7 +2535,6 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void stretch_shadow() {
-		var p = true;
 		g_trans.localPosition 		= g_trans.localPosition 	+ new Vector3((signX) * -pivotX,0,(signZ) * -pivotZ);
 		shadow_mesh.localPosition = shadow_mesh.localPosition + new Vector3((signX) * pivotX,0,(signZ) * pivotZ);
 
@@ -2564,7 +2546,7 @@ public class script_skater_handler : MonoBehaviour {
 		if(angSlid < 90) signZ = 1;
 		else signZ = -1;
 
-		if((isSwitched == p && angSlid2 < 90) || (!isSwitched && angSlid2 > 90)) signX = -1;
+		if((isSwitched && angSlid2 < 90) || (!isSwitched && angSlid2 > 90)) signX = -1;
 		else signX = 1;
 
 		angSlid2 -= 90; angSlid2 = Mathf.Abs(angSlid2);
@@ -2627,7 +2609,6 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void update_time () {
-		var ck = true;
 		if(!gPause) {
 			if(gTime > 0) {
 				string lStr = null;
@@ -2650,7 +2631,7 @@ public class script_skater_handler : MonoBehaviour {
 					lStr = (tminsStr + ":" + tsecsStr);
 				}
 				score_script.display_text(lStr,"time");
-				if(isBalance == ck) {
+				if(isBalance) {
 					score_script.knobSpeed = Mathf.Min(score_script.knobSpeed + 0.1f,1f);
 				}
 				switch(myStat) {
@@ -2705,10 +2686,9 @@ public class script_skater_handler : MonoBehaviour {
 	}
 	///
 	public void end_game () {
-		var ck = true;
 		score_script.toggle_button_state("message_show","TimeUp");
-		if(myStat == "idle" && inAir != ck && !isGrind) {
-			if(isReadyToEnd == ck) {
+		if(myStat == "idle" && !inAir && !isGrind) {
+			if(isReadyToEnd) {
 				sound_script.play_audio("end");
 				sCommand = "roundend";
 				push_command();
@@ -2716,7 +2696,7 @@ public class script_skater_handler : MonoBehaviour {
 			}
 		} else {
 			// lock off trick immediately
-			if(isBalance == ck) {
+			if(isBalance) {
 				if(myStat == "trickBU") {
 					isOkToInterrupt = true;
 					sCommand = "trickBU_end";
