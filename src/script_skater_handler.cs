@@ -1126,13 +1126,11 @@ public class script_skater_handler : MonoBehaviour {
 	public void switch_stance () {
 		if(isSwitched) {
 			// set mesh stance
-			int r1 = 1;
 			Vector3 rScale = r_trans.localScale;
-			rScale.x = r1;
+			rScale.x = 1;
 			r_trans.localScale = rScale;
-			int g1 = 1;
 			Vector3 gScale = g_trans.localScale;
-			gScale.x = g1;
+			gScale.x = 1;
 			g_trans.localScale = gScale;
 			// flag off
 			isSwitched = false;
@@ -1140,13 +1138,11 @@ public class script_skater_handler : MonoBehaviour {
 			score_script.toggle_button_state("stance","Regular");
 		} else if(!isSwitched) {
 			// set mesh stance
-			int r1 = -1;
 			Vector3 rScale = r_trans.localScale;
-			rScale.x = r1;
+			rScale.x = -1;
 			r_trans.localScale = rScale;
-			int g1 = -1;
 			Vector3 gScale = g_trans.localScale;
-			gScale.x = g1;
+			gScale.x = -1;
 			g_trans.localScale = gScale;
 			// flag on
 			isSwitched = true;
@@ -2583,14 +2579,12 @@ public class script_skater_handler : MonoBehaviour {
 		m_trans.position = restartPos;
 		m_trans.eulerAngles = new Vector3(0,0,0);
 		if(m_trans.position.z > 0) {
-			int f1 = 180;
 			Vector3 startAngles = m_trans.eulerAngles;
-			startAngles.y = f1;
+			startAngles.y = 180;
 			m_trans.eulerAngles = startAngles;
 		} else {
-			int f2 = 0;
 			Vector3 startAngles = m_trans.eulerAngles;
-			startAngles.y = f2;
+			startAngles.y = 0;
 			m_trans.eulerAngles = startAngles;
 		}
 		r_trans.position = m_trans.position;
@@ -2771,14 +2765,12 @@ public class script_skater_handler : MonoBehaviour {
 		m_trans.position = restartPos;
 		m_trans.eulerAngles = new Vector3(0,0,0);
 		if(m_trans.position.z > 0) {
-			int f1 = 180;
 			Vector3 startAngles = m_trans.eulerAngles;
-			startAngles.y = f1;
+			startAngles.y = 180;
 			m_trans.eulerAngles = startAngles;
 		} else {
-			int f2 = 0;
 			Vector3 startAngles = m_trans.eulerAngles;
-			startAngles.y = f2;
+			startAngles.y = 0;
 			m_trans.eulerAngles = startAngles;
 		}
 		r_trans.position = m_trans.position;
