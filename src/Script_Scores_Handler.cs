@@ -123,39 +123,38 @@ public class script_scores_handler : MonoBehaviour
 
     public virtual void display_text(string tempString, string whichUI)
     {
-        string ui_target = whichUI;
-        if (ui_target == "newtrick")
+        if (whichUI == "newtrick")
         {
             UItrick_new.Text = tempString;
         }
         else
         {
-            if (ui_target == "prevtrick")
+            if (whichUI == "prevtrick")
             {
                 UItrick_prev.Text = tempString;
             }
             else
             {
-                if (ui_target == "time")
+                if (whichUI == "time")
                 {
                     UItime.color = color_timer;
                     UItime.Text = tempString;
                 }
                 else
                 {
-                    if (ui_target == "score_current")
+                    if (whichUI == "score_current")
                     {
                         UIscore_current.Text = tempString;
                     }
                     else
                     {
-                        if (ui_target == "score_total")
+                        if (whichUI == "score_total")
                         {
                             UIscore_total.Text = tempString;
                         }
                         else
                         {
-                            if (ui_target == "multiplier")
+                            if (whichUI == "multiplier")
                             {
                                 UIbonus.Text = tempString;
                             }
@@ -168,21 +167,20 @@ public class script_scores_handler : MonoBehaviour
 
     public virtual void toggle_button_state(string whichButton, string whatState)
     {
-        string button = whichButton;
-        if (button == "stance")
+        if (whichButton == "stance")
         {
             UIstance.SetToggleState(whatState);
         }
         else
         {
-            if (button == "message_show")
+            if (whichButton == "message_show")
             {
                 UImessage.SetToggleState(whatState);
                 UImessage2.renderer.enabled = true;
             }
             else
             {
-                if (button == "balance_show")
+                if (whichButton == "balance_show")
                 {
                     UImessage2.renderer.enabled = true;
                     UIbalance.renderer.enabled = true;
@@ -191,14 +189,14 @@ public class script_scores_handler : MonoBehaviour
                 }
                 else
                 {
-                    if (button == "message_hide")
+                    if (whichButton == "message_hide")
                     {
                         UImessage.SetToggleState(whatState);
                         UImessage2.renderer.enabled = false;
                     }
                     else
                     {
-                        if (button == "balance_hide")
+                        if (whichButton == "balance_hide")
                         {
                             UIbalance.renderer.enabled = false;
                             UIknob.renderer.enabled = false;
@@ -215,8 +213,7 @@ public class script_scores_handler : MonoBehaviour
         trick_landed = false;
         int base_score;
         base_score = default(int);
-        string trick_key = trickExecuted;
-        if (trick_key == "trick1U")
+        if (trickExecuted == "trick1U")
         {
             base_score = 9;
             gCurrentTrick = "ROCKET AIR";
@@ -224,7 +221,7 @@ public class script_scores_handler : MonoBehaviour
         }
         else
         {
-            if (trick_key == "trick1D")
+            if (trickExecuted == "trick1D")
             {
                 base_score = 7;
                 gCurrentTrick = "JAPAN";
@@ -232,7 +229,7 @@ public class script_scores_handler : MonoBehaviour
             }
             else
             {
-                if (trick_key == "trick1L")
+                if (trickExecuted == "trick1L")
                 {
                     base_score = 8;
                     gCurrentTrick = "JUDO";
@@ -240,7 +237,7 @@ public class script_scores_handler : MonoBehaviour
                 }
                 else
                 {
-                    if (trick_key == "trick1R")
+                    if (trickExecuted == "trick1R")
                     {
                         base_score = 8;
                         gCurrentTrick = "BACKSIDE AIR";
@@ -248,7 +245,7 @@ public class script_scores_handler : MonoBehaviour
                     }
                     else
                     {
-                        if (trick_key == "trick1")
+                        if (trickExecuted == "trick1")
                         {
                             base_score = 7;
                             gCurrentTrick = "METHOD";
@@ -256,42 +253,42 @@ public class script_scores_handler : MonoBehaviour
                         }
                         else
                         {
-                            if (trick_key == "trick1GU")
+                            if (trickExecuted == "trick1GU")
                             {
                                 base_score = 5;
                                 gCurrentTrick = "AIRWALK";
                             }
                             else
                             {
-                                if (trick_key == "trick1GD")
+                                if (trickExecuted == "trick1GD")
                                 {
                                     base_score = 5;
                                     gCurrentTrick = "BENIHANA";
                                 }
                                 else
                                 {
-                                    if (trick_key == "trick1GL")
+                                    if (trickExecuted == "trick1GL")
                                     {
                                         base_score = 4;
                                         gCurrentTrick = "NO COMPLY";
                                     }
                                     else
                                     {
-                                        if (trick_key == "trick1GR")
+                                        if (trickExecuted == "trick1GR")
                                         {
                                             base_score = 6;
                                             gCurrentTrick = "HAND-FLIP";
                                         }
                                         else
                                         {
-                                            if (trick_key == "trick1G")
+                                            if (trickExecuted == "trick1G")
                                             {
                                                 base_score = 3;
                                                 gCurrentTrick = "BONELESS";
                                             }
                                             else
                                             {
-                                                if (trick_key == "trick2U")
+                                                if (trickExecuted == "trick2U")
                                                 {
                                                     base_score = 5;
                                                     gCurrentTrick = "NOSE GRIND";
@@ -301,7 +298,7 @@ public class script_scores_handler : MonoBehaviour
                                                 }
                                                 else
                                                 {
-                                                    if (trick_key == "trick2D")
+                                                    if (trickExecuted == "trick2D")
                                                     {
                                                         base_score = 5;
                                                         gCurrentTrick = "5-0 GRIND";
@@ -311,7 +308,7 @@ public class script_scores_handler : MonoBehaviour
                                                     }
                                                     else
                                                     {
-                                                        if (trick_key == "trick2L")
+                                                        if (trickExecuted == "trick2L")
                                                         {
                                                             base_score = 4;
                                                             gCurrentTrick = "NOSE SLIDE";
@@ -321,7 +318,7 @@ public class script_scores_handler : MonoBehaviour
                                                         }
                                                         else
                                                         {
-                                                            if (trick_key == "trick2R")
+                                                            if (trickExecuted == "trick2R")
                                                             {
                                                                 base_score = 4;
                                                                 gCurrentTrick = "TAIL SLIDE";
@@ -331,7 +328,7 @@ public class script_scores_handler : MonoBehaviour
                                                             }
                                                             else
                                                             {
-                                                                if (trick_key == "trick2")
+                                                                if (trickExecuted == "trick2")
                                                                 {
                                                                     base_score = 3;
                                                                     gCurrentTrick = "50/50";
@@ -341,77 +338,77 @@ public class script_scores_handler : MonoBehaviour
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (trick_key == "trick3U")
+                                                                    if (trickExecuted == "trick3U")
                                                                     {
                                                                         base_score = 6;
                                                                         gCurrentTrick = "NOLLIE KICKFLIP";
                                                                     }
                                                                     else
                                                                     {
-                                                                        if (trick_key == "trick3D")
+                                                                        if (trickExecuted == "trick3D")
                                                                         {
                                                                             base_score = 6;
                                                                             gCurrentTrick = "IMPOSSIBLE";
                                                                         }
                                                                         else
                                                                         {
-                                                                            if (trick_key == "trick3L")
+                                                                            if (trickExecuted == "trick3L")
                                                                             {
                                                                                 base_score = 4;
                                                                                 gCurrentTrick = "HEELFLIP";
                                                                             }
                                                                             else
                                                                             {
-                                                                                if (trick_key == "trick3R")
+                                                                                if (trickExecuted == "trick3R")
                                                                                 {
                                                                                     base_score = 6;
                                                                                     gCurrentTrick = "NOLLIE HEELFLIP";
                                                                                 }
                                                                                 else
                                                                                 {
-                                                                                    if (trick_key == "trick3")
+                                                                                    if (trickExecuted == "trick3")
                                                                                     {
                                                                                         base_score = 4;
                                                                                         gCurrentTrick = "KICKFLIP";
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        if (trick_key == "trick4U")
+                                                                                        if (trickExecuted == "trick4U")
                                                                                         {
                                                                                             base_score = 3;
                                                                                             gCurrentTrick = "NOLLIE";
                                                                                         }
                                                                                         else
                                                                                         {
-                                                                                            if (trick_key == "trick4D")
+                                                                                            if (trickExecuted == "trick4D")
                                                                                             {
                                                                                                 base_score = 2;
                                                                                                 gCurrentTrick = "none";
                                                                                             }
                                                                                             else
                                                                                             {
-                                                                                                if (trick_key == "trick4L")
+                                                                                                if (trickExecuted == "trick4L")
                                                                                                 {
                                                                                                     base_score = 5;
                                                                                                     gCurrentTrick = "SHOVE-IT BS";
                                                                                                 }
                                                                                                 else
                                                                                                 {
-                                                                                                    if (trick_key == "trick4R")
+                                                                                                    if (trickExecuted == "trick4R")
                                                                                                     {
                                                                                                         base_score = 5;
                                                                                                         gCurrentTrick = "SHOVE-IT FS";
                                                                                                     }
                                                                                                     else
                                                                                                     {
-                                                                                                        if (trick_key == "trick4")
+                                                                                                        if (trickExecuted == "trick4")
                                                                                                         {
                                                                                                             base_score = 2;
                                                                                                             gCurrentTrick = "none";
                                                                                                         }
                                                                                                         else
                                                                                                         {
-                                                                                                            if (trick_key == "trickBU")
+                                                                                                            if (trickExecuted == "trickBU")
                                                                                                             {
                                                                                                                 base_score = 2;
                                                                                                                 gCurrentTrick = "NOSE MANUAL";
@@ -423,7 +420,7 @@ public class script_scores_handler : MonoBehaviour
                                                                                                             }
                                                                                                             else
                                                                                                             {
-                                                                                                                if (trick_key ==
+                                                                                                                if (trickExecuted ==
                                                                                                                     "trickBD")
                                                                                                                 {
                                                                                                                     base_score = 2;
@@ -441,7 +438,7 @@ public class script_scores_handler : MonoBehaviour
                                                                                                                 else
                                                                                                                 {
                                                                                                                     if (
-                                                                                                                        trick_key ==
+                                                                                                                        trickExecuted ==
                                                                                                                         "trickBL")
                                                                                                                     {
                                                                                                                         base_score =
@@ -459,7 +456,7 @@ public class script_scores_handler : MonoBehaviour
                                                                                                                     }
                                                                                                                     else
                                                                                                                     {
-                                                                                                                        if (trick_key ==
+                                                                                                                        if (trickExecuted ==
                                                                                                                             "trickBR")
                                                                                                                         {
                                                                                                                             base_score =
@@ -521,32 +518,31 @@ public class script_scores_handler : MonoBehaviour
         {
             trick_repeat = 0;
         }
-        int repeat_level = trick_repeat;
-        if (repeat_level == 0)
+        if (trick_repeat == 0)
         {
             multiplier = 1;
         }
         else
         {
-            if (repeat_level == 1)
+            if (trick_repeat == 1)
             {
                 multiplier = 0.75f;
             }
             else
             {
-                if (repeat_level == 2)
+                if (trick_repeat == 2)
                 {
                     multiplier = 0.5f;
                 }
                 else
                 {
-                    if (repeat_level == 3)
+                    if (trick_repeat == 3)
                     {
                         multiplier = 0.25f;
                     }
                     else
                     {
-                        if (repeat_level == 4)
+                        if (trick_repeat == 4)
                         {
                             multiplier = 0;
                         }
@@ -565,38 +561,37 @@ public class script_scores_handler : MonoBehaviour
         string spin_text;
         result = null;
         spin_text = null;
-        int spin_count = gScript.spinCount;
-        if (spin_count == 1)
+        if (gScript.spinCount == 1)
         {
             spin_text = "180";
         }
         else
         {
-            if (spin_count == 2)
+            if (gScript.spinCount == 2)
             {
                 spin_text = "360";
             }
             else
             {
-                if (spin_count == 3)
+                if (gScript.spinCount == 3)
                 {
                     spin_text = "540";
                 }
                 else
                 {
-                    if (spin_count == 4)
+                    if (gScript.spinCount == 4)
                     {
                         spin_text = "720";
                     }
                     else
                     {
-                        if (spin_count == 5)
+                        if (gScript.spinCount == 5)
                         {
                             spin_text = "900";
                         }
                         else
                         {
-                            if (spin_count == 6)
+                            if (gScript.spinCount == 6)
                             {
                                 spin_text = "1080";
                             }
@@ -605,9 +600,7 @@ public class script_scores_handler : MonoBehaviour
                 }
             }
         }
-        string target;
-        target = whichUI;
-        if (target == "newtrick")
+        if (whichUI == "newtrick")
         {
             if (gCurrentTrick != "none")
             {
@@ -630,41 +623,39 @@ public class script_scores_handler : MonoBehaviour
         }
         else
         {
-            if (target == "prevtrick")
+            if (whichUI == "prevtrick")
             {
                 return;
             }
             else
             {
-                if (target == "currentscore")
+                if (whichUI == "currentscore")
                 {
-                    int length;
-                    length = whatString.Length;
-                    if (length == 5)
+                    if (whatString.Length == 5)
                     {
                         result = whatString;
                     }
                     else
                     {
-                        if (length == 4)
+                        if (whatString.Length == 4)
                         {
                             result = "0" + whatString;
                         }
                         else
                         {
-                            if (length == 3)
+                            if (whatString.Length == 3)
                             {
                                 result = "00" + whatString;
                             }
                             else
                             {
-                                if (length == 2)
+                                if (whatString.Length == 2)
                                 {
                                     result = "000" + whatString;
                                 }
                                 else
                                 {
-                                    if (length == 1)
+                                    if (whatString.Length == 1)
                                     {
                                         result = "0000" + whatString;
                                     }
@@ -676,41 +667,39 @@ public class script_scores_handler : MonoBehaviour
                 }
                 else
                 {
-                    if (target == "totalscore")
+                    if (whichUI == "totalscore")
                     {
-                        int length1;
-                        length1 = whatString.Length;
-                        if (length1 == 6)
+                        if (whatString.Length == 6)
                         {
                             result = whatString;
                         }
                         else
                         {
-                            if (length1 == 5)
+                            if (whatString.Length == 5)
                             {
                                 result = "0" + whatString;
                             }
                             else
                             {
-                                if (length1 == 4)
+                                if (whatString.Length == 4)
                                 {
                                     result = "00" + whatString;
                                 }
                                 else
                                 {
-                                    if (length1 == 3)
+                                    if (whatString.Length == 3)
                                     {
                                         result = "000" + whatString;
                                     }
                                     else
                                     {
-                                        if (length1 == 2)
+                                        if (whatString.Length == 2)
                                         {
                                             result = "0000" + whatString;
                                         }
                                         else
                                         {
-                                            if (length1 == 1)
+                                            if (whatString.Length == 1)
                                             {
                                                 result = "00000" + whatString;
                                             }
@@ -728,8 +717,7 @@ public class script_scores_handler : MonoBehaviour
 
     public virtual void compute_trick_total(string whichScore)
     {
-        string score_kind = whichScore;
-        if (score_kind == "current")
+        if (whichScore == "current")
         {
             if (!(gBaseMultiplier > 0))
             {
@@ -748,7 +736,7 @@ public class script_scores_handler : MonoBehaviour
         }
         else
         {
-            if (score_kind == "total")
+            if (whichScore == "total")
             {
                 if (gTempScore > 0)
                 {
@@ -768,9 +756,7 @@ public class script_scores_handler : MonoBehaviour
                     }
                     if (cCurrent > 0)
                     {
-                        int temp;
-                        temp = gTotalScore - gTempScore;
-                        format_string(temp.ToString(), "totalscore");
+                        format_string((gTotalScore - gTempScore).ToString(), "totalscore");
                     }
                     format_string(gTempScore.ToString(), "currentscore");
                     cCurrent = gTempScore;
@@ -793,7 +779,7 @@ public class script_scores_handler : MonoBehaviour
             }
             else
             {
-                if (score_kind == "reset")
+                if (whichScore == "reset")
                 {
                     gCurrentTrick = "none";
                     gBaseScore = 0;
@@ -812,8 +798,7 @@ public class script_scores_handler : MonoBehaviour
     public virtual void check_tricklist(string whatState)
     {
         toggle_button_state("balance_hide", "Balance");
-        string state = whatState;
-        if (state == "perfect")
+        if (whatState == "perfect")
         {
             if (trick_count > 1)
             {
@@ -862,7 +847,7 @@ public class script_scores_handler : MonoBehaviour
         }
         else
         {
-            if (state == "fail")
+            if (whatState == "fail")
             {
                 if (trick_count > 1)
                 {
@@ -883,7 +868,7 @@ public class script_scores_handler : MonoBehaviour
             }
             else
             {
-                if (state == "reset")
+                if (whatState == "reset")
                 {
                     toggle_button_state("message_hide", "Disabled");
                     display_text(String.Empty, "multiplier");
@@ -907,10 +892,7 @@ public class script_scores_handler : MonoBehaviour
 
     public virtual void hide_text()
     {
-        bool is_on;
-        bool roll_state;
-        is_on = true;
-        if (isCount == is_on)
+        if (isCount)
         {
             if (reset_counter > 0)
             {
@@ -918,7 +900,7 @@ public class script_scores_handler : MonoBehaviour
             }
             else
             {
-                if (trick_landed == is_on)
+                if (trick_landed)
                 {
                     toggle_button_state("message_hide", "Disabled");
                     display_text(String.Empty, "newtrick");
@@ -933,14 +915,13 @@ public class script_scores_handler : MonoBehaviour
         }
         else
         {
-            if (gScript.isGrind == is_on || gScript.isBalance == is_on)
+            if (gScript.isGrind || gScript.isBalance)
             {
                 toggle_button_state("message_show", "Balance");
                 toggle_button_state("balance_show", "Balance");
             }
         }
-        roll_state = isOkToRoll;
-        if (roll_state == is_on)
+        if (isOkToRoll)
         {
             if (cCurrent > 0)
             {
@@ -957,8 +938,6 @@ public class script_scores_handler : MonoBehaviour
 
     public virtual void balance_skater()
     {
-        bool is_on;
-        is_on = true;
         bi = Mathf.Lerp(0.02f, 0.06f, knobSpeed);
         if (!(Input.acceleration.y <= 0))
         {
@@ -969,61 +948,54 @@ public class script_scores_handler : MonoBehaviour
             knobDir = "right";
         }
         int start_roll = UnityEngine.Random.Range(-5, 5);
-        string direction;
-        float new_x;
         Vector3 knob_position;
-        if (gScript.isGrind == is_on || gScript.isBalance == is_on)
+        if (gScript.isGrind || gScript.isBalance)
         {
             if (UIknob.position.x == 0)
             {
                 if (start_roll > 0)
                 {
-                    new_x = UIknob.position.x + bi;
                     knob_position = UIknob.position;
-                    knob_position.x = new_x;
+                    knob_position.x += bi;
                     UIknob.position = knob_position;
                     knobDir = "right";
                 }
                 else
                 {
-                    new_x = UIknob.position.x - bi;
                     knob_position = UIknob.position;
-                    knob_position.x = new_x;
+                    knob_position.x -= bi;
                     UIknob.position = knob_position;
                     knobDir = "left";
                 }
             }
             if (!(Mathf.Abs(UIknob.position.x) >= 0.8f))
             {
-                direction = knobDir;
-                if (direction == "left")
+                if (knobDir == "left")
                 {
-                    new_x = UIknob.position.x - bi;
                     knob_position = UIknob.position;
-                    knob_position.x = new_x;
+                    knob_position.x -= bi;
                     UIknob.position = knob_position;
                 }
                 else
                 {
-                    if (direction == "right")
+                    if (knobDir == "right")
                     {
-                        new_x = UIknob.position.x + bi;
                         knob_position = UIknob.position;
-                        knob_position.x = new_x;
+                        knob_position.x += bi;
                         UIknob.position = knob_position;
                     }
                 }
             }
             else
             {
-                if (gScript.isBalance == is_on)
+                if (gScript.isBalance)
                 {
                     gScript.release_balance_grind("balance", 1);
                     check_tricklist("fail");
                 }
                 else
                 {
-                    if (gScript.isGrind == is_on)
+                    if (gScript.isGrind)
                     {
                         gScript.release_balance_grind("grind", 1);
                         check_tricklist("fail");
