@@ -551,7 +551,7 @@ public class script_scores_handler : MonoBehaviour
             }
         }
         base_score = (int) (base_score*multiplier);
-        gBaseScore = (int) Mathf.Min((int) (gBaseScore + base_score), (float) 999999);
+        gBaseScore = Mathf.Min(gBaseScore + base_score, 999999);
         compute_trick_total("current");
     }
 
@@ -730,7 +730,7 @@ public class script_scores_handler : MonoBehaviour
                     gBaseScore += 2;
                     trick_count++;
                 }
-                gTempScore = (int) Mathf.Min((float) (gBaseScore*gBaseMultiplier), (float) 99999);
+                gTempScore = (int) Mathf.Min(gBaseScore*gBaseMultiplier, 99999);
             }
             format_string(gTempScore.ToString(), "currentscore");
         }
